@@ -1,0 +1,39 @@
+using System;
+using System.Xml;
+
+namespace UI
+{
+	public class FLACOptionMap : OptionMap
+	{
+		public static String COMPRESSION = "Compression";
+		public static String[] FIELDS = { COMPRESSION  };
+		public static String TYPE = "flacoptions";
+
+		/// <summary>
+		/// Unlike the other maps, this does not call SetDefaults, so Compression stays "" until a
+		/// caller does.
+		/// </summary>
+		public FLACOptionMap()
+		{
+		}
+
+		public FLACOptionMap(XmlElement foElement) : base(foElement)
+		{
+		}
+
+		public override string[] GetFields()
+		{
+			return FIELDS;
+		}
+
+		public override string GetOptionType()
+		{
+			return TYPE;
+		}
+
+		public override void SetDefaults()
+		{
+			this[COMPRESSION] = "5";
+		}
+	}
+}
