@@ -20,7 +20,7 @@ using RaptorAudio.MP4;
 using RaptorAudio.flac;
 using RaptorAudio.WMA;
 
-using Main.UI;
+using UI;
 
 namespace Main
 {
@@ -1298,7 +1298,7 @@ namespace Main
 
 		private String GetRootPath() 
 		{
-			String lsPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+			String lsPath = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
 			lsPath = lsPath.Replace("file:\\","");
 			return lsPath;
 		}

@@ -9,12 +9,9 @@ namespace UI
 		public static String[] FIELDS = { COMPRESSION  };
 		public static String TYPE = "flacoptions";
 
-		/// <summary>
-		/// Unlike the other maps, this does not call SetDefaults, so Compression stays "" until a
-		/// caller does.
-		/// </summary>
 		public FLACOptionMap()
 		{
+			SetDefaults();
 		}
 
 		public FLACOptionMap(XmlElement foElement) : base(foElement)

@@ -44,7 +44,7 @@ namespace UI
 			this[WEBADDR] = "us.freedb.org";
 			this[OUTDIR] = "Output";
 			this[QUERYCDDB] = "true";
-			this[CREATEDIR] = "false";
+			this[CREATEDIR] = "%t";
 			this[DEFAULTOUT] = "MP3";
 		}
 	}

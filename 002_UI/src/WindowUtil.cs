@@ -23,6 +23,14 @@ namespace UI
 		/// </summary>
 		public static Font INFOFONT = new Font("Verdana",8);
 
+		/// <summary>
+		/// Tab indexes shared by the dialogs' controls.
+		/// </summary>
+		public static int EXTRA_LABEL = 0;
+		public static int VALUES_COMBOBOX = 1;
+		public static int OK_BUTTON = 2;
+		public static int CANCEL_BUTTON = 3;
+
 		public WindowUtil()
 		{
 		}
@@ -175,6 +183,19 @@ namespace UI
 			loLabel.Text = fsLabel;
 			loLabel.Font = INFOFONT;
 
+			return loLabel;
+		}
+
+		/// <summary>
+		/// A label without a tab stop whose text keeps the given alignment.
+		/// </summary>
+		public static System.Windows.Forms.Label CreateLabel(Point foPoint,
+			string fsLabel,
+			Size foSize,
+			RaptorAlignment foAlignment)
+		{
+			System.Windows.Forms.Label loLabel = CreateLabel(foPoint, fsLabel, foSize, 0);
+			loLabel.TextAlign = (ContentAlignment)foAlignment;
 			return loLabel;
 		}
 
