@@ -17,7 +17,7 @@ namespace Raptor.Tests
 	public static class FormHarness
 	{
 		private static BindingFlags ALL = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-		public static String ProgramDir = Path.GetDirectoryName(typeof(Main.RaptorForm).Assembly.Location);
+		public static String ProgramDir = Path.GetDirectoryName(new Uri(typeof(Main.RaptorForm).Assembly.CodeBase).LocalPath);
 		public static String OutDir;
 
 		/// <summary>

@@ -120,7 +120,7 @@ namespace Raptor.Tests
 			Call(loForm, "SelectAll", null, EventArgs.Empty);
 			Assert.Equal(2, loTracks.CheckedItems.Count);
 			Call(loForm, "UnselectAll", null, EventArgs.Empty);
-			Assert.Equal(0, loTracks.CheckedItems.Count);
+			Assert.Empty(loTracks.CheckedItems);
 			LabelEditEventArgs loBlank = new LabelEditEventArgs(0, "  ");
 			Call(loForm, "EditTrack", loTracks, loBlank);
 			Assert.True(loBlank.CancelEdit);
