@@ -38,9 +38,10 @@ namespace Raptor.Tests
 			FormHarness.Get<Control>(loForm, "moOutputTypes").Text = "WAV";
 			FormHarness.Get<Control>(loForm, "moAlbumName").Text = "Alb";
 			FormHarness.Get<UI.OptionMap>(loForm, "moOptions")[UI.MainOptionMap.CREATEDIR] = "%l/%t";
+			Tracks(loForm)[1].Text = "Intro";
 			FormHarness.Call(loForm, "ExtractFilesClick");
 			Assert.StartsWith("Audio extraction completed in", FormHarness.Status(loForm));
-			byte[] loWav = File.ReadAllBytes(Path.Combine(FormHarness.OutDir, "Alb", "Track2.wav"));
+			byte[] loWav = File.ReadAllBytes(Path.Combine(FormHarness.OutDir, "Alb", "Intro.wav"));
 			// 2 s = 150 sectors of 2352 bytes, behind the 44-byte header
 			Assert.Equal(44 + 150 * 2352, loWav.Length);
 			Assert.Equal(loWav.Length - 8, BitConverter.ToInt32(loWav, 4));

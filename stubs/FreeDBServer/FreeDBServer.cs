@@ -61,10 +61,10 @@ namespace FreeDB
 				{
 					return;
 				}
-				byte[] lab = Encoding.UTF8.GetBytes(Answer(loContext.Request.QueryString["cmd"] ?? ""));
+				byte[] loBytes = Encoding.UTF8.GetBytes(Answer(loContext.Request.QueryString["cmd"] ?? ""));
 				loContext.Response.ContentType = "text/plain; charset=UTF-8";
-				loContext.Response.ContentLength64 = lab.Length;
-				loContext.Response.OutputStream.Write(lab, 0, lab.Length);
+				loContext.Response.ContentLength64 = loBytes.Length;
+				loContext.Response.OutputStream.Write(loBytes, 0, loBytes.Length);
 				loContext.Response.Close();
 			}
 		}
