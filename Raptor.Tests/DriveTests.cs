@@ -56,6 +56,23 @@ namespace Raptor.Tests
 		}
 
 		[Fact]
+		public void ClosingWhileRippingCancelsThenCloses()
+		{
+			FormHarness.MakeDisc('D', 20);
+			Form loForm = FormHarness.NewForm();
+			FormHarness.Get<Control>(loForm, "moOutputTypes").Text = "WAV";
+			Control loStatus = FormHarness.Get<Control>(loForm, "moStatus");
+			loStatus.TextChanged += delegate
+			{
+				if (loStatus.Text.StartsWith("Writing"))
+					loForm.BeginInvoke(new MethodInvoker(() => FormHarness.WithDialog(loForm.Close, d => FormHarness.Click(d, "Yes"))));
+			};
+			FormHarness.Call(loForm, "ExtractFilesClick");
+			Assert.True(loForm.IsDisposed);
+			Assert.Empty(Directory.GetFiles(FormHarness.OutDir, "*.wav", SearchOption.AllDirectories));
+		}
+
+		[Fact]
 		public void ReadFailureDeletesFile()
 		{
 			String lsRoot = FormHarness.MakeDisc('D', 1);
