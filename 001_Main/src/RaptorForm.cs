@@ -1299,7 +1299,6 @@ namespace Main
 		private String GetRootPath() 
 		{
 			String lsPath = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
-			lsPath = lsPath.Replace("file:\\","");
 			return lsPath;
 		}
 

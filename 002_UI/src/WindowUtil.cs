@@ -187,7 +187,7 @@ namespace UI
 		}
 
 		/// <summary>
-		/// A label without a tab stop whose text keeps the given alignment.
+		/// A label whose text keeps the given alignment.
 		/// </summary>
 		public static System.Windows.Forms.Label CreateLabel(Point foPoint,
 			string fsLabel,
