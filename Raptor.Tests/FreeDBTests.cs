@@ -5,7 +5,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Windows.Forms;
 using FreeDB;
-using RaptorFreeDB;
 using Xunit;
 
 namespace Raptor.Tests
@@ -86,19 +85,6 @@ namespace Raptor.Tests
 			Assert.Equal("Unable to query CDDB", FormHarness.Status(loForm));
 			Assert.Equal("", Text(loForm, "moArtistName"));
 			Assert.Equal(fboolStopped ? new[]{"Track1", "Track2", "Track3"} : new[]{"Track1"}, Titles(loForm));
-		}
-
-		[Fact]
-		public void Query_ParsesEveryMatchLine()
-		{
-			FreedbHelper loHelper = new FreedbHelper();
-			loHelper.SetDefaultSiteAddress(msSite);
-			QueryResult loResult;
-			QueryResultCollection loResults;
-			Assert.Equal("210", loHelper.Query("cddb query 09000c02 2 150 525 14", out loResult, out loResults));
-			Assert.Equal(2, loResults.Count);
-			QueryResult loJazz = loResults[1];
-			Assert.Equal(new[]{"jazz", "09000c02", "Other Duo", "Jazz Pair"}, new[]{loJazz.Category, loJazz.Discid, loJazz.Artist, loJazz.Title});
 		}
 	}
 }

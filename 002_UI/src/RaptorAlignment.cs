@@ -1,13 +1,12 @@
-using System.Drawing;
-
 namespace UI
 {
 	/// <summary>
-	/// Where a label made by WindowUtil.CreateLabel puts its text.
+	/// Where the caller of WindowUtil.CreateLabel places a label against its field. The label does
+	/// not act on it: its text always starts at the label's left edge.
 	/// </summary>
 	public enum RaptorAlignment
 	{
-		TOP_LEFT = ContentAlignment.TopLeft,
-		TOP_RIGHT = ContentAlignment.TopRight
+		TOP_LEFT,
+		TOP_RIGHT
 	}
 }

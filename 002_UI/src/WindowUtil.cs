@@ -187,16 +187,15 @@ namespace UI
 		}
 
 		/// <summary>
-		/// A label whose text keeps the given alignment.
+		/// A label as the overload with a tab index makes it; the alignment is not applied, so the
+		/// text starts at the label's left edge, where the callers' coordinates put it.
 		/// </summary>
 		public static System.Windows.Forms.Label CreateLabel(Point foPoint,
 			string fsLabel,
 			Size foSize,
 			RaptorAlignment foAlignment)
 		{
-			System.Windows.Forms.Label loLabel = CreateLabel(foPoint, fsLabel, foSize, 0);
-			loLabel.TextAlign = (ContentAlignment)foAlignment;
-			return loLabel;
+			return CreateLabel(foPoint, fsLabel, foSize, 0);
 		}
 
 		/// <summary>

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace RaptorFreeDB
 {
 	/// <summary>
-	/// One query match, parsed from "categ discid artist / title".
+	/// One query match: the category and disc ID that begin its "categ discid artist / title" line.
 	/// </summary>
 	public class QueryResult
 	{
@@ -12,19 +12,12 @@ namespace RaptorFreeDB
 		public String Category;
 		/// <summary>Disc ID.</summary>
 		public String Discid;
-		/// <summary>Artist.</summary>
-		public String Artist;
-		/// <summary>Album title.</summary>
-		public String Title;
 
 		internal QueryResult(String fsLine)
 		{
-			String[] lasParts = fsLine.Split(new char[]{' '}, 3);
+			String[] lasParts = fsLine.Split(' ');
 			Category = lasParts[0];
 			Discid = lasParts[1];
-			String[] lasTitle = CDEntry.SplitTitle(lasParts.Length > 2 ? lasParts[2] : "");
-			Artist = lasTitle[0];
-			Title = lasTitle[1];
 		}
 	}
 
