@@ -23,7 +23,9 @@ namespace Raptor.Tests
 			FormHarness.Pump(1500);
 			Assert.Equal("Playing Track2", FormHarness.Status(loForm));
 			Assert.Equal("0:00/0:03", loTime.Text);
-			FormHarness.Get<UI.HSkinnedSlider>(loForm, "moTrackPos").Value = 2;
+			UI.HSkinnedSlider loPosition = FormHarness.Get<UI.HSkinnedSlider>(loForm, "moTrackPos");
+			Assert.Equal(3, loPosition.Maximum);
+			loPosition.Value = 2;
 			Assert.Equal("0:02/0:03", loTime.Text);
 			FormHarness.Call(loForm, "StopTrack");
 			Assert.False(loTime.Visible);

@@ -733,10 +733,10 @@ namespace Main
 
 			double ldCompletionTime = 0;
 			// CheckedItems is re-read on each pass, so the checks must not change while ripping.
-			// Index + 1 gives the one-based CD track number.
+			// Each item's Tag holds its one-based CD track number.
 			for (int i=0; i<moTracks.CheckedItems.Count; i++)
 			{
-				int track = moTracks.CheckedItems[i].Index + 1;
+				int track = (int)moTracks.CheckedItems[i].Tag;
 				mboolRipping = true;
 
 				try
@@ -753,7 +753,7 @@ namespace Main
 
 						try
 						{
-							moStatus.Text = String.Format("Writing " + GetMaxString(lsTrackName,60), new object[0]);
+							moStatus.Text = String.Format("Writing {0}", GetMaxString(lsTrackName,60));
 							RefreshView();
 						
 							// rip track to file
@@ -957,6 +957,7 @@ namespace Main
 			// bits and stereo that is 176,400 bytes per second, so 35,280,000 bytes gives 200 s,
 			// shown as "3:20".
 			ListViewItem loListItem = new ListViewItem(new String[]{"Track"+fiTrackNum, GetMinutes((long)fiTrackSize / loFormat.nAvgBytesPerSec)}, 0);
+			loListItem.Tag = fiTrackNum;
 			moTracks.Items.Add(loListItem);
 		}
 
@@ -1065,7 +1066,7 @@ namespace Main
 					int li = moTracks.SelectedItems[0].Index + 1;
 					String lsTrackLength = moTracks.Items[li-1].SubItems[1].Text;
 				
-					moPlayer.Play(li, new PlayEventHandler(UpdateTrackTime),fiStart);
+					moPlayer.Play((int)moTracks.Items[li-1].Tag, new PlayEventHandler(UpdateTrackTime),fiStart);
 
 					moTrackTime.Visible = true;
 					moTrackTime.Text = GetMinutes(fiStart) + "/" + lsTrackLength;
@@ -1126,9 +1127,9 @@ namespace Main
 			}
 			else
 			{
-				// Index is zero-based, so Index+2 is the one-based number of the next track. Past
-				// the last item it wraps to track 1, and the non-zero return tells the player
-				// which track to play next.
+				// Index is zero-based, so Index+2 is the one-based position of the next item. Past
+				// the last item it wraps to the first, and the non-zero return, that item's CD
+				// track number, tells the player which track to play next.
 				int li = moTracks.SelectedItems[0].Index+2;
 				moTracks.SelectedItems[0].Selected = false;
 				if (li > moTracks.Items.Count) 
@@ -1138,8 +1139,9 @@ namespace Main
 				moTrackTime.Visible = true;
 				moTrackTime.Text = "0:00" + "/" + moTracks.Items[li-1].SubItems[1].Text;
 				moStatus.Text = "Playing " + moTracks.Items[li-1].Text;
+				moTrackPos.Maximum = GetSeconds(moTracks.Items[li-1].SubItems[1].Text);
 
-				return li;
+				return (int)moTracks.Items[li-1].Tag;
 			}
 			return 0;
 		}
@@ -1262,6 +1264,7 @@ namespace Main
 					Track loTrack = foEntry.Tracks[i-1];
 					WaveFormat loFormat = new WaveFormat(44100,16,2);
 					loItem = new ListViewItem(new String[]{loTrack.Title, GetMinutes((long)moDrive.TrackSize(i) / loFormat.nAvgBytesPerSec)}, 0);
+					loItem.Tag = i;
 					moTracks.Items.Add(loItem);
 				}
 			}
