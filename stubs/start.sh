@@ -4,9 +4,9 @@
 # MONO_IOMAP=all for the program's backslash paths.
 set -e
 cd "$(dirname "$0")/.."
-dotnet build 001_Main/Main.csproj -nologo -v q
+dotnet build Main/Main.csproj -nologo -v q
 dotnet build stubs/FreeDBServer/FreeDBServer.csproj -nologo -v q
-BIN=001_Main/bin/Debug/net48
+BIN=Main/bin/Debug/net48
 CDROM=${RAPTOR_CDROM:-$PWD/stubs/cdrom}
 PORT=${FREEDB_PORT:-8880}
 if [ ! -d "$CDROM/D" ]; then
