@@ -278,7 +278,7 @@ namespace Main
 
 			moOutputTypes.DropDownStyle = ComboBoxStyle.DropDownList;
 			moOutputTypes.Location = new Point(77,48);
-			moOutputTypes.Name = "moCBDrives";
+			moOutputTypes.Name = "moOutputTypes";
 			moOutputTypes.Size = new System.Drawing.Size(100, 21);
 			moOutputTypes.TabIndex = 2;
 			moOutputTypes.SelectedIndexChanged += new System.EventHandler(this.outputTypeChanged);
@@ -321,7 +321,7 @@ namespace Main
                                               moEncodeConfig,
                                               moOutputTypes,
                                               UI.WindowUtil.CreateLabel(new Point(9, 50), "Output Type:", new Size(70,16), RaptorAlignment.TOP_RIGHT),
-                                              UI.WindowUtil.CreateButton(loPlayerImages.Images[0+5], new Point(180, 17), new Size(24, 24), new System.EventHandler(this.Eject_Click)),
+                                              UI.WindowUtil.CreateButton(loPlayerImages.Images[5], new Point(180, 17), new Size(24, 24), new System.EventHandler(this.Eject_Click)),
                                               moCBDrives,
                                               UI.WindowUtil.CreateLabel(new Point(16, 22), "CD Drives:", new Size(64, 16), RaptorAlignment.TOP_LEFT)});
 			moGBOptions.Location = new System.Drawing.Point(270, 35);
@@ -357,12 +357,12 @@ namespace Main
 																moVolume,
 																moTrackTime,
 																moTrackPos,
-                                                                UI.WindowUtil.CreatePictureBox(loSliderImages.Images[0 + 3], new Point(350, 17), new Size(16, 16)),
-                                                                UI.WindowUtil.CreateButton(loPlayerImages.Images[0+3], new Point(55,12), new Size(24,24), new System.EventHandler(this.NextTrack)),
-                                                                UI.WindowUtil.CreateButton(loPlayerImages.Images[0+2], new Point(80,12), new Size(24,24), new System.EventHandler(this.StopTrack)),
-																UI.WindowUtil.CreateButton(loPlayerImages.Images[0+1], new Point(105,12), new Size(24,24), new System.EventHandler(this.Pause)),
+                                                                UI.WindowUtil.CreatePictureBox(loSliderImages.Images[3], new Point(350, 17), new Size(16, 16)),
+                                                                UI.WindowUtil.CreateButton(loPlayerImages.Images[3], new Point(55,12), new Size(24,24), new System.EventHandler(this.NextTrack)),
+                                                                UI.WindowUtil.CreateButton(loPlayerImages.Images[2], new Point(80,12), new Size(24,24), new System.EventHandler(this.StopTrack)),
+																UI.WindowUtil.CreateButton(loPlayerImages.Images[1], new Point(105,12), new Size(24,24), new System.EventHandler(this.Pause)),
 																UI.WindowUtil.CreateButton(loPlayerImages.Images[0], new Point(5,12), new Size(24,24), new EventHandler(this.PlayTrack)),
-																UI.WindowUtil.CreateButton(loPlayerImages.Images[0+4], new Point(30,12), new Size(24,24), new System.EventHandler(this.PrevTrack))});
+																UI.WindowUtil.CreateButton(loPlayerImages.Images[4], new Point(30,12), new Size(24,24), new System.EventHandler(this.PrevTrack))});
 			moGBCDPlayer.Location = new System.Drawing.Point(15, 385);
 			moGBCDPlayer.Name = "CD Player";
 			moGBCDPlayer.Size = new System.Drawing.Size(520, 43);
@@ -613,7 +613,7 @@ namespace Main
 
 		private AudioWriter GetNewWriter(String fsName, String fsTrackName)
 		{
-			Stream fsOut = new FileStream(fsName, FileMode.Create, FileAccess.Write);
+			Stream loOut = new FileStream(fsName, FileMode.Create, FileAccess.Write);
 			ID3v2 loTag = new ID3v2();
 			loTag.Artist = moArtistName.Text;
 			loTag.Album = moAlbumName.Text;
@@ -625,28 +625,28 @@ namespace Main
 				// The ID3 tag is written ahead of the encoder output, and only when an artist is
 				// set. The other writers take the tag object themselves.
 				if (moArtistName.Text != null && moArtistName.Text.Trim().Length > 0) 
-					loTag.WriteID3ToStream(fsOut);
-				moWriter = new Mp3Writer(fsOut, fsName, (MP3OptionMap)moMP3Options);
+					loTag.WriteID3ToStream(loOut);
+				moWriter = new Mp3Writer(loOut, fsName, (MP3OptionMap)moMP3Options);
 			}
 			else if (moOutputTypes.Text == "OGG") 
-				moWriter = new VorbisWriter(fsOut, loTag, (OGGOptionMap)moOGGOptions);
+				moWriter = new VorbisWriter(loOut, loTag, (OGGOptionMap)moOGGOptions);
 			else if (moOutputTypes.Text == "FLAC") 
-				moWriter = new flacWriter(fsOut, loTag, (FLACOptionMap)moFLACOptions);
+				moWriter = new flacWriter(loOut, loTag, (FLACOptionMap)moFLACOptions);
 			else if (moOutputTypes.Text == "M4A") 
 			{
 				// MP4Writer is given the file name, not the stream. The stream is closed first so
 				// the writer can open the same file without a sharing conflict.
-				fsOut.Close();
+				loOut.Close();
 				moWriter = new MP4Writer(fsName, loTag, (MP4OptionMap)moMP4Options);
 			}
 			else if (moOutputTypes.Text == "WMA") 
-				moWriter = new WmaWriter(fsOut, loTag, (WMAOptionMap)moWMAOptions);
+				moWriter = new WmaWriter(loOut, loTag, (WMAOptionMap)moWMAOptions);
 			else
 			{
 				// This is CD audio: 44100 Hz, 16 bits per sample, 2 channels, matching the data
 				// ReadTrack delivers.
 				WaveFormat loFormat = new WaveFormat(44100,16,2);
-				moWriter = new WaveWriter(fsOut, loFormat);
+				moWriter = new WaveWriter(loOut, loFormat);
 			}
 
 			return moWriter;
@@ -956,7 +956,7 @@ namespace Main
 			// Track size in bytes divided by the CD byte rate gives whole seconds. At 44100 Hz, 16
 			// bits and stereo that is 176,400 bytes per second, so 35,280,000 bytes gives 200 s,
 			// shown as "3:20".
-			ListViewItem loListItem = new ListViewItem(new String[]{"Track"+fiTrackNum, GetMinutes((long)fiTrackSize / loFormat.nAvgBytesPerSec)}, 0);
+			ListViewItem loListItem = new ListViewItem(new String[]{"Track"+fiTrackNum, GetMinutes(fiTrackSize / loFormat.nAvgBytesPerSec)}, 0);
 			loListItem.Tag = fiTrackNum;
 			moTracks.Items.Add(loListItem);
 		}
@@ -1116,7 +1116,7 @@ namespace Main
 			// the total length. When the elapsed value formats to the same string as the total,
 			// the track has ended and the branch below advances the selection.
 			String lsTotalTime = moTrackTime.Text.Substring(moTrackTime.Text.IndexOf("/"));
-			if (GetMinutes((long)fiSeconds) != lsTotalTime.Substring(1))
+			if (GetMinutes(fiSeconds) != lsTotalTime.Substring(1))
 			{
 				moTrackTime.Text = GetMinutes(fiSeconds) + lsTotalTime;
 				// This flag stops SetTrackPosition from treating the slider move as a user seek.
@@ -1149,7 +1149,7 @@ namespace Main
 		private void ChangeVolume(object foSender, EventArgs foEventArgs) 
 		{
 			if (moPlayer != null && mboolIsValidCD) 
-				moPlayer.SetVolume((int)moVolume.Value);
+				moPlayer.SetVolume(moVolume.Value);
 		}
 
 		private void SetTrackPosition(object foSender, EventArgs foEventArgs) 
@@ -1157,7 +1157,7 @@ namespace Main
 			// This skips the ValueChanged events raised by UpdateTrackTime while the flag is set,
 			// so only moves made by the user seek within the track.
 			if (moPlayer != null && mboolIsValidCD && !mboolUpdateTime) 
-				PlayTrack((int)moTrackPos.Value);
+				PlayTrack(moTrackPos.Value);
 		}
 		#endregion
 
@@ -1186,26 +1186,24 @@ namespace Main
 			{
 				lsQueryString = moDrive.GetCDDBQuery();	// holds the track offsets with the prefix cddb query
 			}
-			catch (Exception e) 
+			catch (Exception) 
 			{
 				mboolFailedCDDB = true;
-				String message = e.Message;
 				moStatus.Text = "Unable to query CDDB";
 				return 0;
 			}
 
 			QueryResult res;
-			QueryResultCollection moResults;
+			QueryResultCollection loResults;
 			String lsStatus = String.Empty;
 
 			try 
 			{
-				lsStatus = hlpFreedb.Query(lsQueryString,out res,out moResults); 
+				lsStatus = hlpFreedb.Query(lsQueryString,out res,out loResults); 
 			}
-			catch (Exception e)
+			catch (Exception)
 			{
 				mboolFailedCDDB = true;
-				String message = e.Message;
 				moStatus.Text = "Unable to query CDDB";
 				return 0;
 			}
@@ -1214,7 +1212,7 @@ namespace Main
 			// first one is taken.
 			if (lsStatus == "210" || lsStatus == "211")
 			{
-				res = moResults[0];
+				res = loResults[0];
 			}
 			else if (lsStatus != "200")
 			{
@@ -1263,7 +1261,7 @@ namespace Main
 					// position, so Tracks[i-1] is track i.
 					Track loTrack = foEntry.Tracks[i-1];
 					WaveFormat loFormat = new WaveFormat(44100,16,2);
-					loItem = new ListViewItem(new String[]{loTrack.Title, GetMinutes((long)moDrive.TrackSize(i) / loFormat.nAvgBytesPerSec)}, 0);
+					loItem = new ListViewItem(new String[]{loTrack.Title, GetMinutes(moDrive.TrackSize(i) / loFormat.nAvgBytesPerSec)}, 0);
 					loItem.Tag = i;
 					moTracks.Items.Add(loItem);
 				}
@@ -1301,8 +1299,7 @@ namespace Main
 
 		private String GetRootPath() 
 		{
-			String lsPath = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
-			return lsPath;
+			return Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
 		}
 
 		private String GetFullPath(String fsOutput) 
