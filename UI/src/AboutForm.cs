@@ -31,7 +31,7 @@ namespace UI
 			}
 			catch (Exception e)
 			{
-				MessageBox.Show(e.Message.ToString());
+				MessageBox.Show(e.Message);
 			}
 		}
 

@@ -19,10 +19,10 @@ namespace UI
 
 		public OptionMap(XmlElement foElement) : this()
 		{
-			foreach(String fiels in this.GetFields())
+			foreach(String lsField in this.GetFields())
 			{
-				if (fiels != null && fiels.Length >0)
-					this[fiels] = foElement.GetAttribute(fiels);
+				if (lsField != null && lsField.Length >0)
+					this[lsField] = foElement.GetAttribute(lsField);
 			}
 		}
 

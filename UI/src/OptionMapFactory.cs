@@ -24,13 +24,12 @@ namespace UI
 		{
 			// The TYPENAME attribute must be a full type name from this assembly; an unknown name
 			// gives null, and that element is skipped.
-			Type foType = this.GetType().Assembly.GetType(foElement.GetAttribute(OptionMap.TYPENAME));
+			Type loType = this.GetType().Assembly.GetType(foElement.GetAttribute(OptionMap.TYPENAME));
 			
-			if(foType != null )
+			if(loType != null )
 			{
-				Type loObjecttype = foType;
 				object[] loParams = new object[]{foElement};
-				OptionMap loOptionMap = (OptionMap)Activator.CreateInstance(loObjecttype, loParams);
+				OptionMap loOptionMap = (OptionMap)Activator.CreateInstance(loType, loParams);
 				return loOptionMap;
 			}
 			else

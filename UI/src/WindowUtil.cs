@@ -138,17 +138,17 @@ namespace UI
 								int fiTabIndex,
 								object[] foControls)
 		{
-			TextComboBox loTextBox = new TextComboBox();
+			TextComboBox loComboBox = new TextComboBox();
 
-			loTextBox.Items.AddRange(foControls);
-			loTextBox.Location = foPoint;
-			loTextBox.Name = fsName;
-			loTextBox.Size = foSize;
-			loTextBox.TabIndex = fiTabIndex;
-			loTextBox.DropDownStyle = ComboBoxStyle.DropDownList;
-			loTextBox.Font = INFOFONT;
+			loComboBox.Items.AddRange(foControls);
+			loComboBox.Location = foPoint;
+			loComboBox.Name = fsName;
+			loComboBox.Size = foSize;
+			loComboBox.TabIndex = fiTabIndex;
+			loComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
+			loComboBox.Font = INFOFONT;
 			
-			return loTextBox;
+			return loComboBox;
 		}
 
 		public static TextBoxEx CreateTextBox(   Point foPoint,
@@ -361,8 +361,8 @@ namespace UI
 		{
 
 			// The slider draws itself from the background bitmap and the state image list.
-			HSkinnedSlider loSkinnedSlider = new HSkinnedSlider((Bitmap)foBackground,
-				(ImageList)foStateList);
+			HSkinnedSlider loSkinnedSlider = new HSkinnedSlider(foBackground,
+				foStateList);
 
 			loSkinnedSlider.Location = foPoint;
 			loSkinnedSlider.Size = foSize;
