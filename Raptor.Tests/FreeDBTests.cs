@@ -10,7 +10,7 @@ using Xunit;
 namespace Raptor.Tests
 {
 	/// <summary>
-	/// The FreeDB lookup (job 3) against the stand-in server serving stubs/freedb.
+	/// The FreeDB lookup against the stand-in server serving stubs/freedb.
 	/// </summary>
 	public class FreeDBTests : IDisposable
 	{
